@@ -238,14 +238,13 @@ public class Controller : MonoBehaviour {
                 noOfStuff.Add(0);
                 break;
 
-            // This case adds no entry to noOfStuff, so GetListCount can trail the number of pieces
-            // spawned.
             case 8:
                 GameObject obj8 = NGUITools.AddChild(parent, supportType[7]);
                 obj8.transform.localPosition = new Vector3(pos, -50);
                 enemyList.Add(pos);
                 enemyList.Add(pos+120);
                 pos = pos + 240;
+                noOfStuff.Add(0);
                 break;
 
             case 9:

@@ -1,0 +1,14 @@
+// Stand-in for SimpleJSON, the JSON reader the scripts use, on System.Text.Json.
+using System.Text.Json;
+
+namespace SimpleJSON
+{
+    public class JObject
+    {
+        JsonElement root;
+
+        public static JObject Parse(string text) { return new JObject { root = JsonDocument.Parse(text).RootElement }; }
+
+        public string this[string key] { get { return root.GetProperty(key).GetString(); } }
+    }
+}
