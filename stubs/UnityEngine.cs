@@ -39,55 +39,33 @@ namespace UnityEngine
         /// <summary>A deep copy of the object's tree with its components, named "name(Clone)", in the level.</summary>
         public static GameObject Instantiate(GameObject original)
         {
-            var map = new Dictionary<Object, Object>();
-            GameObject copy = Copy(original, map);
+            GameObject copy = Copy(original);
             copy.name = original.name + "(Clone)";
-            // References into the copied tree point at the copies; arrays are copied per copy.
-            foreach (Component c in map.Values.OfType<Component>())
-            {
-                for (Type t = c.GetType(); t != typeof(Object); t = t.BaseType)
-                {
-                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    {
-                        object value = f.GetValue(c);
-                        if (value is Array array)
-                        {
-                            array = (Array)array.Clone();
-                            for (int i = 0; i < array.Length; i++)
-                            {
-                                if (array.GetValue(i) is Object o && map.ContainsKey(o)) array.SetValue(map[o], i);
-                            }
-                            f.SetValue(c, array);
-                        }
-                        else if (value is Object o && map.ContainsKey(o))
-                        {
-                            f.SetValue(c, map[o]);
-                        }
-                    }
-                }
-            }
             Engine.roots.Add(copy);
             return copy;
         }
 
-        static GameObject Copy(GameObject original, Dictionary<Object, Object> map)
+        static GameObject Copy(GameObject original)
         {
             var copy = (GameObject)original.MemberwiseClone();
-            map[original] = copy;
             copy.components = new List<Component>();
             foreach (Component c in original.components)
             {
                 var clone = (Component)c.MemberwiseClone();
                 clone.gameObject = copy;
                 copy.components.Add(clone);
-                map[c] = clone;
+                // Array fields are copied per copy.
+                foreach (FieldInfo f in clone.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+                {
+                    if (f.GetValue(clone) is Array array) f.SetValue(clone, array.Clone());
+                }
             }
-            copy.transform = (Transform)map[original.transform];
+            copy.transform = copy.GetComponent<Transform>();
             copy.transform.children = new List<Transform>();
             copy.transform.parentTransform = null;
             foreach (Transform child in original.transform)
             {
-                Transform childCopy = Copy(child.gameObject, map).transform;
+                Transform childCopy = Copy(child.gameObject).transform;
                 childCopy.parentTransform = copy.transform;
                 copy.transform.children.Add(childCopy);
             }
