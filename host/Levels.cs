@@ -115,7 +115,7 @@ public static class Levels
     {
         GameObject stone = Piece("Stone"), gap = Piece("Gap", "Gap"), wood = GameObject.Prefab("Wood");
         // Found by its name, so it is not the piece's root.
-        Animated(Cell(Make("BrokenWood", wood)));
+        Cell(Make("BrokenWood", wood));
         return new List<GameObject>
         {
             stone, Piece("Enemy1"), Piece("Stones", "Stone", "MainEnemyTrue"), Piece("EBW1", "BrokenWood"),
@@ -125,32 +125,31 @@ public static class Levels
     }
 
     /// <summary>
-    /// A piece whose root is its first cell, a sleeping animal where the name begins with E; its second cell, 120
-    /// on, is a stone, broken wood or a gap. A zone sits between the two on the enemy's path.
+    /// A piece whose root is its first cell; its second cell, 120 on, is a stone, broken wood or a gap. A zone sits
+    /// between the two on the enemy's path.
     /// </summary>
     static GameObject Piece(string name, string second = null, string zone = null)
     {
         GameObject piece = Cell(GameObject.Prefab(name));
-        if (name.StartsWith("E")) Animated(piece);
         if (second == "Gap")
         {
             Animated(Tagged(Make("Wawe", piece, 120, -0.5f), "Wawe", 120, 100));
             Animated(Tagged(Make("Empty", piece, 120, -1), "Empty", 120, 100));
         }
-        else if (second != null)
-        {
-            GameObject cell = Cell(Make(second, piece, 120, 0));
-            if (second == "BrokenWood") Animated(cell);
-        }
+        else if (second != null) Cell(Make(second, piece, 120, 0));
         if (zone != null) Tagged(Make(zone, piece, 60, 50), zone, 20, 60);
         return piece;
     }
 
-    /// <summary>A standable step, 120 wide, its top at the strip's surface.</summary>
+    /// <summary>
+    /// A standable step, 120 wide, its top at the strip's surface; broken wood and sleeping animals (names that
+    /// begin with E) are animated.
+    /// </summary>
     static GameObject Cell(GameObject go)
     {
         go.tag = "Score";
         Box(go, 120, 100);
+        if (go.name == "BrokenWood" || go.name.StartsWith("E")) Animated(go);
         return go;
     }
 
