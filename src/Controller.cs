@@ -340,10 +340,11 @@ public class Controller : MonoBehaviour {
             coll.gameObject.GetComponent<UI2DSpriteAnimation>().frames[0] = wakeupAnim[0];
             coll.gameObject.GetComponent<UI2DSpriteAnimation>().frames[1] = wakeupAnim[1];
             time += Time.deltaTime;
-            // Stays true on every later frame of contact, so the sound and coroutine can start
-            // repeatedly until GameOver pauses time.
+            // Reset once it fires, so the sound and coroutine start once; GameOver stops time before
+            // it can pass 1 again.
             if (time > 1)
             {
+                time = 0;
                 mainGui.sounds[2].Play();
                 GetComponent<UI2DSprite>().enabled = false;
                 StartCoroutine(DestroyPlayerAnimal());
@@ -356,6 +357,7 @@ public class Controller : MonoBehaviour {
             time += Time.deltaTime;
             if (time > 1)
             {
+                time = 0;
                 mainGui.sounds[2].Play();
                 GetComponent<UI2DSprite>().enabled = false;
                 StartCoroutine(DestroyPlayerAnimal());

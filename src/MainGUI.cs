@@ -256,8 +256,9 @@ public class MainGUI : MonoBehaviour {
         
         foreach (Transform child in gridLeaderBoard.transform)
         {
-            // Destroy takes effect at frame end, so the cleared children still exist during the
-            // reposition below.
+            // Destroy takes effect at frame end, so the cleared children are hidden first and the
+            // reposition below skips them.
+            child.gameObject.SetActive(false);
             Destroy(child.gameObject);
         }
         gridLeaderBoard.GetComponent<UIGrid>().Reposition();

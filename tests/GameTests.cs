@@ -187,7 +187,7 @@ public class GameTests
         Controller player = ToGamePlay(2);
         Tap("one", 1.25f);
         Assert.False(player.gameOverScreen.activeSelf);
-        Run(0.5f);
+        Assert.Single(Regex.Matches(Printed(() => Run(0.5f)), "bite"));
         Assert.True(player.gameOverScreen.activeSelf);
     }
 
@@ -274,6 +274,9 @@ public class GameTests
         gui.GameOver();
         Tap("board");
         Assert.Contains("Row(Clone) Name=" + SystemInfo.deviceName + SystemInfo.deviceModel + " Score=", Host.Screen());
+        Tap("back");
+        Tap("board");
+        Assert.Equal(0, gui.gridLeaderBoard.GetComponentsInChildren<Transform>()[1].localPosition.y);
         Tap("back");
         Assert.True(gui.gameOverScreen.activeSelf);
         Assert.False(gui.LeaderBoardScreen.activeSelf);
