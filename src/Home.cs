@@ -36,7 +36,7 @@ public class Home : MonoBehaviour {
     /// </summary>
     void NameHandler(string error, object result)
     {
-        var dict = SimpleJSON.JObject.Parse(result.ToString());
+        var dict = SimpleJSON.JSONNode.Parse(result.ToString());
         fbname = dict["name"];
         PlayerPrefs.SetString("FBUserName", fbname);
     }

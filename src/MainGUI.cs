@@ -99,7 +99,7 @@ public class MainGUI : MonoBehaviour {
     /// </summary>
     void NameHandler(string error, object result)
     {
-        var dict = SimpleJSON.JObject.Parse(result.ToString());
+        var dict = SimpleJSON.JSONNode.Parse(result.ToString());
         fbname = dict["name"];
         PlayerPrefs.SetString("FBUserName", fbname);
     }

@@ -3,11 +3,11 @@ using System.Text.Json;
 
 namespace SimpleJSON
 {
-    public class JObject
+    public class JSONNode
     {
         JsonElement root;
 
-        public static JObject Parse(string text) { return new JObject { root = JsonDocument.Parse(text).RootElement }; }
+        public static JSONNode Parse(string text) { return new JSONNode { root = JsonDocument.Parse(text).RootElement }; }
 
         public string this[string key] { get { return root.GetProperty(key).GetString(); } }
     }
