@@ -3,10 +3,10 @@ using System.Collections;
 
 public class EnemyAttack : MonoBehaviour {
 
-    private MainGUI col;
+    private MainGUI mainGui;
     public GameObject player;
 	void Start () {
-        col = GameObject.Find("Scripts").GetComponent<MainGUI>();
+        mainGui = GameObject.Find("Scripts").GetComponent<MainGUI>();
 	}
 
     /// <summary>
@@ -18,9 +18,9 @@ public class EnemyAttack : MonoBehaviour {
 		if (coll.gameObject.name == "Player")
 		{
             player = coll.gameObject;
-			col.sounds[2].Play();
-			col.btnInGame[0].SetActive(false);
-			col.btnInGame[1].SetActive(false);
+			mainGui.sounds[2].Play();
+			mainGui.btnInGame[0].SetActive(false);
+			mainGui.btnInGame[1].SetActive(false);
 			StartCoroutine(DestroyPlayer());
 		}
 		
@@ -31,6 +31,6 @@ public class EnemyAttack : MonoBehaviour {
         yield return new WaitForSeconds(0.2f);
         player.SetActive(false);
         yield return new WaitForSeconds(0.5f);
-        col.GameOver();
+        mainGui.GameOver();
     }
 }

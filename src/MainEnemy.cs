@@ -8,13 +8,13 @@ public class MainEnemy : MonoBehaviour {
 
     public List<GameObject> mainEnemy;
     public Sprite defaultSprite;
-    private MainGUI col;
+    private MainGUI mainGui;
     private Controller controller;
     public bool isMainEnemyStart;
     void Awake()
     {
 
-        col = GameObject.Find("Scripts").GetComponent<MainGUI>();
+        mainGui = GameObject.Find("Scripts").GetComponent<MainGUI>();
         controller = GameObject.Find("Player").GetComponent<Controller>();
     }
 

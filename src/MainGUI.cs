@@ -17,7 +17,7 @@ public class MainGUI : MonoBehaviour {
 	
     public List<GameObject> btnInGame;
     public List<UILabel> lblGameOver;
-    private Controller col;
+    private Controller controller;
     public List<AudioSource> sounds;
 	
 	public UISprite madle;
@@ -69,7 +69,7 @@ public class MainGUI : MonoBehaviour {
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
         btnInGame[2].SetActive(false);
         btnInGame[3].SetActive(true);
-        col = GameObject.Find("Player").GetComponent<Controller>();
+        controller = GameObject.Find("Player").GetComponent<Controller>();
         // Stored 0 (also the default when unset) means sound on, 1 means off; the toggle buttons
         // swap to match.
         if (PlayerPrefs.GetInt("SoundOn") == 0)
@@ -148,23 +148,23 @@ public class MainGUI : MonoBehaviour {
         }
 		// The gold check comes after silver so scores above 200 end with gold; 100 or less keeps
 		// the sprite set in the scene.
-		if (col.scoreCount > 100)
+		if (controller.scoreCount > 100)
 		{
 			madle.spriteName = "silvermedal";
 		}
-		if (col.scoreCount > 200)
+		if (controller.scoreCount > 200)
 		{
 			madle.spriteName = "goldmedal";
 		}
-        col.lblScore.gameObject.SetActive(false);
+        controller.lblScore.gameObject.SetActive(false);
         // Only a new best is sent to the leaderboard, so each submission beats the last local
         // best.
-        if (col.scoreCount > PlayerPrefs.GetInt("BestScore"))
+        if (controller.scoreCount > PlayerPrefs.GetInt("BestScore"))
         {
-            PlayerPrefs.SetInt("BestScore", col.scoreCount);
-            SaveLeaderBoardScore(col.scoreCount);
+            PlayerPrefs.SetInt("BestScore", controller.scoreCount);
+            SaveLeaderBoardScore(controller.scoreCount);
         }
-        lblGameOver[0].text = col.scoreCount.ToString();
+        lblGameOver[0].text = controller.scoreCount.ToString();
         lblGameOver[1].text = PlayerPrefs.GetInt("BestScore").ToString();
         gameOverScreen.SetActive(true);
         btnInGame[0].SetActive(false);
@@ -182,22 +182,22 @@ public class MainGUI : MonoBehaviour {
         print("FB");
         if (PlayerPrefs.GetInt("FBShared") == 0)
         {
-            col.scoreCount += 20;
+            controller.scoreCount += 20;
             PlayerPrefs.SetInt("FBShared", 1);
             // A best reached through the share bonus is saved locally but not sent to the
             // leaderboard.
-            if (col.scoreCount > PlayerPrefs.GetInt("BestScore"))
+            if (controller.scoreCount > PlayerPrefs.GetInt("BestScore"))
             {
-                PlayerPrefs.SetInt("BestScore", col.scoreCount);
+                PlayerPrefs.SetInt("BestScore", controller.scoreCount);
             }
-            lblGameOver[0].text = col.scoreCount.ToString();
+            lblGameOver[0].text = controller.scoreCount.ToString();
             lblGameOver[1].text = PlayerPrefs.GetInt("BestScore").ToString();
         }
         Dictionary<string, string> fbParams = new Dictionary<string, string>() {
 		{ "link",  "http://www.hopstudio.example/" },
 		{ "name",  "Jumpy Roost" },
 		{ "picture",  "http://www.hopstudio.example/images/logo.png" },
-		{ "caption","Hi Friends This is my Jumpy Roost Score " + col.scoreCount }};
+		{ "caption","Hi Friends This is my Jumpy Roost Score " + controller.scoreCount }};
 
         Facebook.instance.graphRequest("me?fields=name", NameHandler);
         FacebookAndroid.showDialog("stream.publish", fbParams);

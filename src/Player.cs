@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class Player : MonoBehaviour {
 
-	private Controller col;
+	private Controller controller;
     private int score;
 	void Start () {
 	}
