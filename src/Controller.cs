@@ -10,7 +10,7 @@ public class Controller : MonoBehaviour {
 
 	public GameObject player;
     public GameObject parent;
-	private bool isGround;
+	private bool isHopping;
     public List<GameObject> supportType;
     public List<GameObject> btnInGame;
     public GameObject gameOverScreen;
@@ -27,7 +27,7 @@ public class Controller : MonoBehaviour {
     private float time;
     private MainGUI mainGui;
     public Sprite[] wakeupAnim;
-    private GameObject playerToDeactivate;
+    private GameObject hitObject;
     /// <summary>
     /// Local x where the next spawned piece goes; always a multiple of 120, one step per 120 units.
     /// </summary>
@@ -65,9 +65,8 @@ public class Controller : MonoBehaviour {
     /// </summary>
     public void BtnTwoStep()
     {
-        // isGround is true while a hop is in flight, so taps during the 0.3 s hop window are
-        // ignored.
-        if (!isGround)
+        // Taps during the 0.3 s hop window are ignored.
+        if (!isHopping)
         {
             // Resets the timer that counts how long the player has been standing on a sleeping
             // animal.
@@ -89,9 +88,9 @@ public class Controller : MonoBehaviour {
             TweenPosition.Begin(parent, 0.1f, new Vector3(parent.transform.localPosition.x - 240, 0, 0));
             TweenPosition.Begin(BG[0], 0.1f, new Vector3(BG[0].transform.localPosition.x - 10, 0, 0));
             TweenPosition.Begin(BG[1], 0.1f, new Vector3(BG[1].transform.localPosition.x - 10, 0, 0));
-            // Set here and flipped back by EnableCollider after 0.3 s, which reopens input.
-            isGround = !isGround;
-            StartCoroutine(EnableCollider());
+            // Set here and flipped back by EndHop after 0.3 s, which reopens input.
+            isHopping = !isHopping;
+            StartCoroutine(EndHop());
             // One new piece per hop keeps the strip a fixed number of pieces ahead.
             InstantiatStuff();
             // Arms scoring so the next landing on a "Score" object counts once.
@@ -110,7 +109,7 @@ public class Controller : MonoBehaviour {
     /// </summary>
     public void BtnOneStep()
     {
-        if (!isGround)
+        if (!isHopping)
         {
             time = 0;
             sounds[0].Play();
@@ -128,8 +127,8 @@ public class Controller : MonoBehaviour {
             TweenPosition.Begin(parent, 0.1f, new Vector3(parent.transform.localPosition.x - 120, 0, 0));
             TweenPosition.Begin(BG[0], 0.1f, new Vector3(BG[0].transform.localPosition.x - 10, 0, 0));
             TweenPosition.Begin(BG[1], 0.1f, new Vector3(BG[1].transform.localPosition.x - 10, 0, 0));
-            isGround = !isGround;
-            StartCoroutine(EnableCollider());
+            isHopping = !isHopping;
+            StartCoroutine(EndHop());
             InstantiatStuff();
             isScore = true;
             if (parent.transform.localPosition.x < -600 && !enemy.isMainEnemyStart)
@@ -146,13 +145,13 @@ public class Controller : MonoBehaviour {
         Application.LoadLevel(Application.loadedLevel);
     }
 
-    IEnumerator EnableCollider()
+    IEnumerator EndHop()
     {
         yield return new WaitForSeconds(0.3f);
         anim.enabled = false;
         GetComponent<UI2DSprite>().nextSprite = defaultSprite;
         // Ends the hop and reopens input.
-        isGround = !isGround;
+        isHopping = !isHopping;
     }
 
     public int GetListCount()
@@ -297,9 +296,8 @@ public class Controller : MonoBehaviour {
                 anim.enabled = true;
             }
             mainGui.sounds[0].Play();
-            // The hit object is stored in playerToDeactivate; the player sprite is hidden by the
-            // coroutine below.
-            playerToDeactivate = coll.gameObject;
+            // The player sprite is hidden by the coroutine below.
+            hitObject = coll.gameObject;
             // Disabling both hop buttons stops further input while the fall plays.
             mainGui.btnInGame[0].SetActive(false);
             mainGui.btnInGame[1].SetActive(false);
@@ -318,7 +316,7 @@ public class Controller : MonoBehaviour {
         {
             mainGui.sounds[0].Play();
             other.gameObject.GetComponent<UI2DSpriteAnimation>().enabled = true;
-            playerToDeactivate = other.gameObject;
+            hitObject = other.gameObject;
             mainGui.btnInGame[0].SetActive(false);
             mainGui.btnInGame[1].SetActive(false);
             StartCoroutine(DestroyPlayerSpace());
